@@ -14,12 +14,12 @@ namespace FileAssociationHelper
         static readonly string App = Path.GetFullPath(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "../../../../stubs/app.sh"));
 
         /// <summary>
-        /// Runs the helper in the given folder, checks that it exits normally and returns what it
-        /// and the app it starts print.
+        /// Runs the helper in the given folder with the stand-in app followed by the given arguments,
+        /// checks that it exits normally and returns what it and the app it starts print.
         /// </summary>
         static string Run(string folder, string arguments)
         {
-            ProcessStartInfo info = new ProcessStartInfo(Helper, arguments);
+            ProcessStartInfo info = new ProcessStartInfo(Helper, "\"" + App + "\" " + arguments);
             info.WorkingDirectory = folder;
             info.UseShellExecute = false;
             info.RedirectStandardOutput = true;
@@ -44,7 +44,7 @@ namespace FileAssociationHelper
         {
             string folder = NewFolder();
             File.WriteAllText(Path.Combine(folder, "args.txt"), "earlier.lpj\n");
-            string output = Run(folder, "\"" + App + "\" args.txt one.lpj \"two words.lpj\"");
+            string output = Run(folder, "args.txt one.lpj \"two words.lpj\"");
             Assert.Equal("earlier.lpj\none.lpj\ntwo words.lpj\n", output);
         }
 
@@ -52,7 +52,7 @@ namespace FileAssociationHelper
         public void TooFewArgumentsFailTheAssertAndWriteNothing()
         {
             string folder = NewFolder();
-            string output = Run(folder, "\"" + App + "\"");
+            string output = Run(folder, "");
             Assert.Contains("You must include paths to your exe", output);
             Assert.Empty(Directory.GetFileSystemEntries(folder));
         }
@@ -62,7 +62,7 @@ namespace FileAssociationHelper
         {
             string log = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "FileAssociation.log");
             File.Delete(log);
-            Run(NewFolder(), "\"" + App + "\" missing/args.txt one.lpj");
+            Run(NewFolder(), "missing/args.txt one.lpj");
             Assert.Contains("DirectoryNotFoundException", File.ReadAllText(log));
         }
     }
