@@ -59,20 +59,26 @@ namespace FileAssociationHelper
                     mutex.Close();
                     return;
                 }
-                using (StreamWriter stream = new StreamWriter(commandLineArgsFilename, true))
+                try
                 {
-                    // Arguments from index 3 onward are the extra arguments, one per line,
-                    // appended after whatever earlier helpers queued.
-                    for (int i = 3; i < flags.Length; ++i)
+                    using (StreamWriter stream = new StreamWriter(commandLineArgsFilename, true))
                     {
-                        stream.WriteLine(flags[i]);
+                        // Arguments from index 3 onward are the extra arguments, one per line,
+                        // appended after whatever earlier helpers queued.
+                        for (int i = 3; i < flags.Length; ++i)
+                        {
+                            stream.WriteLine(flags[i]);
+                        }
+                        stream.Flush();
                     }
-                    stream.Flush();
                 }
-                // Release before launching so helpers that start later can still add their
-                // arguments to the file.
-                mutex.ReleaseMutex();
-                mutex.Close();
+                finally
+                {
+                    // Release before launching, and also when writing fails, so helpers that
+                    // start later can still add their arguments to the file.
+                    mutex.ReleaseMutex();
+                    mutex.Close();
+                }
                 // second lock is for the app itself
                 mutexApp = new Mutex(false, "BelvivikFileAssociationHelper");
                 // A zero timeout means only the first helper to get here launches the app; the
@@ -90,10 +96,16 @@ namespace FileAssociationHelper
                 ProcessStartInfo info = new ProcessStartInfo(exe);
                 info.CreateNoWindow = true;
                 info.UseShellExecute = true;
-                Process.Start(info);
-
-                mutexApp.ReleaseMutex();
-                mutexApp.Close();
+                try
+                {
+                    Process.Start(info);
+                }
+                finally
+                {
+                    // Released even when the start fails, so later helpers can launch the app.
+                    mutexApp.ReleaseMutex();
+                    mutexApp.Close();
+                }
             }
             catch (Exception ex)
             {
